@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace GarlaLin.Blocks
+{
+    public class QuasaliaPlaceholder : System.Windows.Documents.Block
+    {
+    }
+}
