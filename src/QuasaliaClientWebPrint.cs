@@ -7,7 +7,7 @@ namespace GarlaLin
 {
     public class QuasaliaClientWebPrint
     {
-        static string htmlPath = @System.Windows.Forms.Application.StartupPath + "\\print.html";
+        static string htmlPath = System.IO.Path.Combine(System.Windows.Forms.Application.StartupPath, "print.html");
 
         public static void Print(string templatePath, IDictionary<string, string> parameters)
         {
