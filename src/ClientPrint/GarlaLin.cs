@@ -101,10 +101,10 @@ namespace ClientPrint
                 if (i > 0)
                 {
                     //  第一页使用FirstDocument这个对象,所以从第二页取起
-                    var newDocument = documents[0];
-                    var blocks = firstDocument.Blocks.ToList();
+                    var newDocument = GetPageFlowDocument(i, result.PerPageSize);
+                    var blocks = newDocument.Blocks.ToList();
 
-                    newDocument.Blocks.AddRange(blocks);
+                    firstDocument.Blocks.AddRange(blocks);
                 }
             }
 
