@@ -4,7 +4,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Microsoft.Win32;
 
 namespace GarlaLin.Example
 {
@@ -51,8 +50,6 @@ namespace GarlaLin.Example
 
         static void Print(string template, IDictionary<string, string> values)
         {
-            //  在 Windows 上这个键由 Internet Explorer 建立
-            Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Internet Explorer\PageSetup").Close();
             QuasaliaClientWebPrint.Print(template, values);
             Console.WriteLine(Path.Combine(Application.StartupPath, "print.html"));
 

@@ -92,7 +92,7 @@ namespace GarlaLin
         private static void ChangePageSettingByRegist()
         {
 
-            Microsoft.Win32.RegistryKey keyz = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Internet Explorer\PageSetup".ToUpper(), true);
+            Microsoft.Win32.RegistryKey keyz = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Internet Explorer\PageSetup".ToUpper());
             keyz.SetValue("header", "");
             keyz.SetValue("footer", "");
             keyz.SetValue("margin_bottom", 0);

@@ -31,7 +31,7 @@ namespace ClientPrint
         private delegate void LoadXpsMethod();
 
 
-        private static FlowDocument mDocument;
+        private FlowDocument mDocument;
         private QuasaliaPageResult mPageResult;
         private string mXalmFileName;
         PrintDialog mPrintDialog = new PrintDialog();

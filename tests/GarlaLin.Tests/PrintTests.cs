@@ -16,16 +16,21 @@ namespace GarlaLin.Tests
             Assert.Equal("打印模板不存在！", e.Message);
         }
 
-        [Fact]
-        public void PrintFillsTheTemplateAndSetsUpThePage()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void PrintFillsTheTemplateAndSetsUpThePage(bool pageSetupKeyExists)
         {
             var template = Path.GetTempFileName();
             File.WriteAllText(template, "<html><body><p>{name}</p><p>{amount} 元</p></body></html>");
             var printed = Path.Combine(Application.StartupPath, "print.html");
             File.Delete(printed);
-            //  在 Windows 上这个键由 Internet Explorer 建立
+            //  在 Windows 上这个键通常由 Internet Explorer 建立
             Registry.CurrentUser.DeleteSubKeyTree(@"Software\Microsoft\Internet Explorer\PageSetup", false);
-            Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Internet Explorer\PageSetup").Close();
+            if (pageSetupKeyExists)
+            {
+                Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Internet Explorer\PageSetup").Close();
+            }
 
             QuasaliaClientWebPrint.Print(template, new Dictionary<string, string> { { "{name}", "张三" }, { "{amount}", "128.50" } });
 
