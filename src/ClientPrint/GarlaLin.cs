@@ -33,7 +33,7 @@ namespace ClientPrint
 
         private FlowDocument mDocument;
         private QuasaliaPageResult mPageResult;
-        private string mXalmFileName;
+        private string mXamlFileName;
         PrintDialog mPrintDialog = new PrintDialog();
 
 
@@ -42,7 +42,7 @@ namespace ClientPrint
 
         public GarlaLin(string xamlFileName, object data, IDocumentRenderer renderer)
         {
-            this.mXalmFileName = xamlFileName;
+            this.mXamlFileName = xamlFileName;
             this.mDocumentRenderer = renderer;
 
             if (mDocumentRenderer == null)
@@ -60,7 +60,7 @@ namespace ClientPrint
             mPageResult = mDocumentRenderer.GetQuasaliaPageResult(mDocument);
 
             #region 构建打印XPS 内存文件
-            var loadXpsThread = Dispatcher.CurrentDispatcher.BeginInvoke(new LoadXpsMethod(LoadXps), DispatcherPriority.ApplicationIdle);
+            Dispatcher.CurrentDispatcher.BeginInvoke(new LoadXpsMethod(LoadXps), DispatcherPriority.ApplicationIdle);
             #endregion
         }
 
@@ -79,7 +79,7 @@ namespace ClientPrint
         public void PrintDirect()
         {
             FlowDocument doc = GetFlowDocument();
-            var t = Dispatcher.CurrentDispatcher.BeginInvoke(new DoPrintMethod(DoPrint), DispatcherPriority.ApplicationIdle, mPrintDialog, ((IDocumentPaginatorSource)doc).DocumentPaginator);
+            Dispatcher.CurrentDispatcher.BeginInvoke(new DoPrintMethod(DoPrint), DispatcherPriority.ApplicationIdle, mPrintDialog, ((IDocumentPaginatorSource)doc).DocumentPaginator);
         }
         private void DoPrint(PrintDialog pdlg, DocumentPaginator paginator)
         {
@@ -90,10 +90,8 @@ namespace ClientPrint
         public FlowDocument GetFlowDocument()
         {
             QuasaliaPageResult result = GetRenderResult();
-            List<FlowDocument> documents = new List<FlowDocument>();
 
             FlowDocument firstDocument = GetPageFlowDocument(0, result.PerPageSize);
-            documents.Add(firstDocument);
 
             //  将所有文档在第一张文档后面进行拼接
             for (int i = 0; i < result.TotalPageSize; i++)
@@ -108,13 +106,13 @@ namespace ClientPrint
                 }
             }
 
-            return documents[0];
+            return firstDocument;
         }
 
         private FlowDocument GetPageFlowDocument(int pageIndex, int pageSize)
         {
             StreamResourceInfo sri;
-            sri = Application.GetRemoteStream(new Uri(mXalmFileName, UriKind.RelativeOrAbsolute));
+            sri = Application.GetRemoteStream(new Uri(mXamlFileName, UriKind.RelativeOrAbsolute));
             var pc = mDocumentRenderer.GetQuasaliaParserContext();
             FlowDocument doc = (FlowDocument)XamlReader.Load(sri.Stream, pc);
             doc.PagePadding = new Thickness(50);
