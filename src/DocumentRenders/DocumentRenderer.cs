@@ -71,7 +71,7 @@ namespace GarlaLin.DocumentRenders
         {
             var dataContext = doc.DataContext;
             Type dataType = dataContext.GetType();
-            var cellStype = doc.Resources["BorderedCell"] as Style;
+            var cellStyle = doc.Resources["BorderedCell"] as Style;
             var tableStyle = doc.Resources["BorderedTable"] as Style;
             var section = doc.FindName("pagesection") as Section;
             if (section != null)
@@ -81,16 +81,16 @@ namespace GarlaLin.DocumentRenders
                     section.BreakPageBefore = true;
                 }
 
-                List<Block> quasaliaInfo = new List<Block>();
+                List<Block> nextQuasaliaInfoElements = new List<Block>();
                 List<Block> quasaliaElements = new List<Block>();
 
                 var all = section.Blocks.ToList();
                 for (int n = 0; n < all.Count; n++)
                 {
-                    Block block = all[n] as Block;
+                    Block block = all[n];
                     if (block is QuasaliaInfo)
                     {
-                        quasaliaInfo.Add(block.NextBlock);
+                        nextQuasaliaInfoElements.Add(block.NextBlock);
                         quasaliaElements.Add(block);
                     }
                 }
@@ -128,8 +128,8 @@ namespace GarlaLin.DocumentRenders
                         tab.Columns.Add(tabCol);
                     }
 
-                    var rightCol = new TableRowGroup();
-                    tab.RowGroups.Add(rightCol);
+                    var rowGroup = new TableRowGroup();
+                    tab.RowGroups.Add(rowGroup);
                     TableRow row = new TableRow();
                     for (int i = 0; i < info.QuasaliaInfoFields.Count; i++)
                     {
@@ -167,7 +167,7 @@ namespace GarlaLin.DocumentRenders
                         row.Cells.Add(cell);
                         if (i == info.QuasaliaInfoFields.Count - 1 || (d == info.ColumnsCount - 1))
                         {
-                            rightCol.Rows.Add(row);
+                            rowGroup.Rows.Add(row);
                         }
 
                     }
@@ -185,7 +185,7 @@ namespace GarlaLin.DocumentRenders
                 //将基本信息插入表格到每页头
 
 
-                foreach (var b in quasaliaInfo)
+                foreach (var b in nextQuasaliaInfoElements)
                 {
                     ii = ii + 1;
                     section.Blocks.InsertBefore(b, tabs[ii]);
@@ -193,10 +193,10 @@ namespace GarlaLin.DocumentRenders
 
                 List<Block> preQuasaliaTabElements = new List<Block>();
                 List<Block> quasaliaTabElements = new List<Block>();
-                List<Block> blcoks2 = section.Blocks.ToList();
-                for (int m = 0; m < blcoks2.Count; m++)
+                List<Block> blocks = section.Blocks.ToList();
+                for (int m = 0; m < blocks.Count; m++)
                 {
-                    Block block = blcoks2[m];
+                    Block block = blocks[m];
                     if (block is QuasaliaTable)
                     {
                         preQuasaliaTabElements.Add(block.PreviousBlock);
@@ -205,37 +205,37 @@ namespace GarlaLin.DocumentRenders
                 }
 
                 List<Table> tables = new List<Table>();
-                foreach (var quasaliaTable1 in quasaliaTabElements)
+                foreach (var quasaliaTabElement in quasaliaTabElements)
                 {
-                    QuasaliaTable btable = quasaliaTable1 as QuasaliaTable;
+                    QuasaliaTable btable = quasaliaTabElement as QuasaliaTable;
                     string quasaliaDetailCollectionFieldName = btable.QuasaliaDetailCollectionFieldName;
 
                     PropertyInfo pt = dataType.GetProperty(quasaliaDetailCollectionFieldName);
                     var rowType = pt.PropertyType.GetMethod("Find").ReturnType;
                     var collect = pt.GetValue(dataContext, null) as ICollection;
-                    Table table2 = new Table();
-                    table2.Style = tableStyle;
+                    Table table = new Table();
+                    table.Style = tableStyle;
 
-                    table2.Margin = btable.Margin;
-                    table2.Padding = btable.Padding;
-                    table2.FontSize = btable.FontSize;
-                    table2.FontFamily = btable.FontFamily;
-                    table2.TextAlignment = btable.TextAlignment;
+                    table.Margin = btable.Margin;
+                    table.Padding = btable.Padding;
+                    table.FontSize = btable.FontSize;
+                    table.FontFamily = btable.FontFamily;
+                    table.TextAlignment = btable.TextAlignment;
                     //  循环添加列
                     foreach (var column in btable.QuasaliaColumns)
                     {
-                        TableColumn tab = new TableColumn();
-                        tab.Width = column.QuasaliaWidth;
-                        table2.Columns.Add(tab);
+                        TableColumn tabCol = new TableColumn();
+                        tabCol.Width = column.QuasaliaWidth;
+                        table.Columns.Add(tabCol);
                     }
                     //  添加Header
                     var headRowGroup = new TableRowGroup();
-                    table2.RowGroups.Add(headRowGroup);
+                    table.RowGroups.Add(headRowGroup);
                     var headerRow = new TableRow();
                     foreach (var column in btable.QuasaliaColumns)
                     {
                         var cellHeader = new TableCell(new Paragraph(new Run(column.EGetQuasaliaPrintName(rowType))));
-                        cellHeader.Style = cellStype;
+                        cellHeader.Style = cellStyle;
                         headerRow.Cells.Add(cellHeader);
                     }
                     headRowGroup.Rows.Add(headerRow);
@@ -254,7 +254,7 @@ namespace GarlaLin.DocumentRenders
                             {
                                 var cell = new TableCell(new Paragraph(new Run(column.EGetValue(rowType, obj))));
                                 cell.TextAlignment = column.TextAlignment;
-                                cell.Style = cellStype;
+                                cell.Style = cellStyle;
                                 row.Cells.Add(cell);
                             }
 
@@ -263,14 +263,14 @@ namespace GarlaLin.DocumentRenders
 
 
                     }
-                    tables.Add(table2);
+                    tables.Add(table);
 
                 }
                 //table替换掉BwpTable
-                foreach (var quasaliaTable1 in quasaliaTabElements)
+                foreach (var quasaliaTabElement in quasaliaTabElements)
                 {
 
-                    section.Blocks.Remove(quasaliaTable1);
+                    section.Blocks.Remove(quasaliaTabElement);
                 }
                 int j = -1;
                 foreach (var b in preQuasaliaTabElements)
