@@ -17,7 +17,7 @@ namespace GarlaLin
             }
             ChangePageSettingByRegist();
             CreatePrintHtml(templatePath, parameters);
-            pd_PrintPage();
+            PrintHtml();
         }
 
 
@@ -92,18 +92,18 @@ namespace GarlaLin
         private static void ChangePageSettingByRegist()
         {
 
-            Microsoft.Win32.RegistryKey keyz = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Internet Explorer\PageSetup".ToUpper());
-            keyz.SetValue("header", "");
-            keyz.SetValue("footer", "");
-            keyz.SetValue("margin_bottom", 0);
-            keyz.SetValue("margin_left", 0.10);
-            keyz.SetValue("margin_right", 0.05);
-            keyz.SetValue("margin_top", 0.10);
-            keyz.SetValue("Shrink_To_Fit", "yes");
+            Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Internet Explorer\PageSetup".ToUpper());
+            key.SetValue("header", "");
+            key.SetValue("footer", "");
+            key.SetValue("margin_bottom", 0);
+            key.SetValue("margin_left", 0.10);
+            key.SetValue("margin_right", 0.05);
+            key.SetValue("margin_top", 0.10);
+            key.SetValue("Shrink_To_Fit", "yes");
 
 
         }
-        private static void pd_PrintPage()
+        private static void PrintHtml()
         {
             System.Windows.Forms.WebBrowser webBrowser = new System.Windows.Forms.WebBrowser();
             webBrowser.Url = new Uri(htmlPath);
